@@ -298,8 +298,8 @@ public class Agent : MonoBehaviour
         {
             return false;
         }
-        // For index 31 the mask is negative, so "> 0" returns false even when that bit is set.
-        return ((check_num & (1 << index_num)) > 0);
+        // Compared with zero, since for index 31 the mask is negative.
+        return ((check_num & (1 << index_num)) != 0);
     }
 
     /// <summary>

@@ -107,9 +107,8 @@ public class AudioPlayer : MonoSingleton<AudioPlayer>
                 musicIndexs.Add(i);
             }
         }
-        // Reads a key other than the ones Agent saves, so the music setting does not affect this
-        // autoplay.
-        if (PlayerPrefs.GetInt("MicroRacers_is_sound_on", 1) == 1 && musicIndexs.Count > 0)
+        // Reads the music flag that Agent saves, so music stays off when it is turned off.
+        if (PlayerPrefs.GetInt("Triceratopsis_music_on", 1) == 1 && musicIndexs.Count > 0)
         { 
             // Picks one music track at random from those flagged playOnAwake.
             playMusic(musicIndexs[UnityEngine.Random.Range(0, musicIndexs.Count)]);

@@ -380,7 +380,7 @@ public class Player : MonoBehaviour {
 	}
 	
 	public void Resile() {
-		// Moves 0.5 back along world -z, whatever the facing.
-		transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z - 0.5f);
+		// Moves 0.5 back from where it faces.
+		transform.position -= transform.forward * 0.5f;
 	}
 }

@@ -247,7 +247,7 @@ public class UI : MonoBehaviour {
             case "ResumeBtn":
             {
                 this.GameUIEnable(true);
-                // is_pause stays set here; MainBtn, ReplayBtn and ContinueBtn test and clear it.
+                this.is_pause = false;
                 TweenPosition.Begin(this.pause_ui, 0.15f, new Vector3(0f, 430f, 0f)).animationCurve = MyTool.ANIMATIONCURVE_EASE_IN_OUT;
                 break;
             }

@@ -4,12 +4,14 @@ namespace MyTools {
 	public class Print : MonoBehaviour {
 
 		/// <summary>
-		/// Both methods discard their argument, so calls do nothing.
+		/// Both write to Unity's console.
 		/// </summary>
 		public static void LogError(string info){
+			Debug.LogError(info);
 		}
 
 		public static void Log(string info){
+			Debug.Log(info);
 		}
 	}
 }
