@@ -10,7 +10,7 @@ using UnityEngine;
 
 public static class Scenes {
     public const float FRAME = 1f / 60f;
-    static readonly string[] CLIPS = { "Idle", "Walk", "Run", "Attack", "Hurt", "Death", "Circle" };
+    public static readonly string[] CLIPS = { "Idle", "Walk", "Run", "Attack", "Hurt", "Death", "Circle" };
 
     /// <summary>
     /// The build settings: 0 the menu, 1 "Load", 2 the game.
@@ -269,9 +269,8 @@ public static class Program {
         if (player != null) {
             Player p = player.GetComponent<Player>();
             Animation anim = player.GetComponent<Animation>();
-            string[] clips = { "Idle", "Walk", "Run", "Attack", "Hurt", "Death", "Circle" };
             s.Add($"pos={player.transform.position} facing={player.transform.eulerAngles.y:F0} hp={p.cur_health_point:F1}");
-            s.Add("anim=" + (clips.FirstOrDefault(anim.IsPlaying) ?? "-"));
+            s.Add("anim=" + (Scenes.CLIPS.FirstOrDefault(anim.IsPlaying) ?? "-"));
             s.Add("enemies=" + GameObject.Find("Enemies").transform.Cast<Transform>().Count(t => t.GetComponent<Enemy>().is_active));
             s.Add("meat=" + UI.Instance.meat_txt.text);
         }
