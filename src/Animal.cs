@@ -75,7 +75,7 @@ public class Animal : MonoBehaviour
         if (chang_time > 0)
         {
             chang_time -= Time.deltaTime;
-            if (chang_time < 0)
+            if (chang_time <= 0)
             {
                 chang_time = -1;
                 if (Random.value < 0.2f)

@@ -146,7 +146,7 @@ public class Enemy : MonoBehaviour
         if (cur_state < STATE_CHASE && chang_time > 0)
         {
             chang_time -= Time.deltaTime;
-            if (chang_time < 0)
+            if (chang_time <= 0)
             {
                 chang_time = -1;
                 if (Random.value < 0.2f)

@@ -118,7 +118,7 @@ public class Player : MonoBehaviour {
 		
 		if(turn_cd > 0) {
 			turn_cd -= Time.deltaTime;
-			if(turn_cd < 0f) {
+			if(turn_cd <= 0f) {
 				this.turn_cd = -1f;
 			}
 		}

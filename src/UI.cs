@@ -124,7 +124,7 @@ public class UI : MonoBehaviour {
         // -1 marks no pending delayed game over. Set through ShowGameOver(bool, float).
         if (this.delay_time > 0) {
             this.delay_time -= Time.deltaTime;
-            if (this.delay_time < 0) {
+            if (this.delay_time <= 0) {
                 this.delay_time = -1;
                 this.ShowGameOver(this.is_success);
             }
