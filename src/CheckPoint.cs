@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// 检测点脚本
@@ -13,9 +12,6 @@ public class CheckPoint : MonoBehaviour
     const int terrain_layer = 9;
 
     Enemy enemy;//敌人对象
-
-    static Dictionary<string, int> ci;
-    static Dictionary<string, int> cj;
 
     // Use this for initialization
     void Start()
