@@ -17,7 +17,7 @@ public class BornPoint : MonoBehaviour
     /// <summary>
     /// 生成的种类和生成的概率
     /// </summary>
-    public int[] enemiesRate = new int[9];
+    public int[] enemiesRate = new int[Enemies.KIND_NUM];
 
     //玩家的Transform
     Transform player;
@@ -41,7 +41,7 @@ public class BornPoint : MonoBehaviour
             player = GameObject.Find("Player").transform;
             enemies = GameObject.Find("Enemies").GetComponent<Enemies>();
 
-            enemy_rate_array = new int[9];
+            enemy_rate_array = new int[Enemies.KIND_NUM];
             max_rate = 0;
             // Builds running totals, e.g. rates {2,0,3} give {2,0,5}; zero-rate kinds keep 0 and
             // are never picked.

@@ -15,7 +15,7 @@ public class Enemies : MonoBehaviour {
     int kill_num;
 
     //种类的人物
-    public GameObject[] enemies_array = new GameObject[9];
+    public GameObject[] enemies_array = new GameObject[KIND_NUM];
 
     /// <summary>
     /// UI摄像机
