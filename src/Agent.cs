@@ -283,9 +283,7 @@ public class Agent : MonoBehaviour
             return -1;
         }
         // Replace removes every occurrence of the prefix, e.g. ("lv12", "lv") gives 12.
-        string num_str = str.Replace(str_pre, string.Empty);
-        int num = int.Parse(num_str);
-        return num;
+        return int.Parse(str.Replace(str_pre, string.Empty));
     }
 
     /// <summary>
