@@ -275,15 +275,15 @@ public class Player : MonoBehaviour {
 			return;
 		}
 		
-		Enemy nearest_enemy = null;
+		Enemy weakest_enemy = null;
 		Enemy enemy_compoent;
 		for(int i=0; i<enemies.childCount; i++) {
 			enemy_compoent = this.enemies.GetChild(i).GetComponent<Enemy>();
 			
 			if(enemy_compoent != null && enemy_compoent.is_active && enemy_compoent.DistanceToPlayer() < attackDistance) {
 				if(IsTurnReady()) {
-					if(nearest_enemy == null || enemy_compoent.cur_hp < nearest_enemy.cur_hp) {
-						nearest_enemy = enemy_compoent;
+					if(weakest_enemy == null || enemy_compoent.cur_hp < weakest_enemy.cur_hp) {
+						weakest_enemy = enemy_compoent;
 					}
 				}
 				
@@ -295,7 +295,7 @@ public class Player : MonoBehaviour {
 		
 		// The cooldown resets even when no enemy was in range.
 		if(IsTurnReady()) {
-			TurnToEnemy(nearest_enemy == null ? null : nearest_enemy.transform);
+			TurnToEnemy(weakest_enemy == null ? null : weakest_enemy.transform);
 			ResetTurnCD();
 		}
 	}
