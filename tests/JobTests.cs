@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One short test a job of shared/JOBS.md, through the example's scenes and the frame loop.
+/// One short test for each thing the game does, through the example's scenes and the frame loop.
 /// </summary>
 public class JobTests {
     [Fact]
